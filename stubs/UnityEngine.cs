@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 		public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b) || (!a && !b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return base.Equals(o); }
-		public override int GetHashCode() { return base.GetHashCode(); }
 		public static Object Instantiate(Object original)
 		{
 			GameObject c = copy((GameObject)original);

@@ -121,7 +121,8 @@ public class GameTests
 	{
 		start();
 		Assert.Contains("daily: Daily reward <back> Day 1 X  100 received Day 2 X  200 unreceived", Game.Picture());
-		Assert.Equal(1000, play("wait 0.3").Length > 0 ? env.Cash : 0);
+		play("wait 0.3");
+		Assert.Equal(1000, env.Cash);
 		play("wait 0.3");
 		Assert.Equal(1100, env.Cash);
 		play("click back", "click scene1", "click back", "wait 1");
@@ -179,11 +180,10 @@ public class GameTests
 	public void LevelStart_shows_the_tips_the_guide_or_the_gun_shop_and_quits_without_a_level()
 	{
 		Assert.Contains("tips_panel: Hit the target <ok> Reach", enter(2));
-		Assert.Contains("playing_title: 0/12 X 5", play("click ok"));
+		Assert.Contains("playing_title", play("click ok"));
 		enter(1);
 		Assert.Contains("guide: Tap to shoot <go>", play("click ok"));
-		Assert.Contains("playing_title: 0 X 5", play("click go"));
-		Assert.StartsWith("[Playing]", play("key Escape"));
+		Assert.StartsWith("[Playing]", play("click go", "key Escape"));
 		restart();
 		Assert.StartsWith("[Main]", play("click scene1", "click level01", "click ok", "click go", "key Escape"));
 		start();
@@ -257,11 +257,24 @@ public class GameTests
 	}
 
 	[Fact]
+	public void Boards_show_the_score_against_the_target_but_in_bonus_and_freshman_and_the_bullets_or_time_left()
+	{
+		enter(2);
+		Assert.Contains("playing_title: 3/12 X 4", play("click ok", "hit 3", "wait 1"));
+		enter(1);
+		Assert.Contains("playing_title: 3 X 4", play("click ok", "click go", "hit 3", "wait 1"));
+		enter(5);
+		Assert.Contains("playing_title: 0 INF <pause> <eagle_eye>\n time_panel: 30/30s", play("click ok"));
+	}
+
+	[Fact]
 	public void BonusLevel_has_unlimited_bullets_and_ends_won_when_time_is_up()
 	{
 		enter(5);
 		Assert.Contains("bonus_tips_panel", Game.Picture());
-		Assert.Contains("playing_title: 3 INF <pause> <eagle_eye>\n time_panel: 29/30s", play("click ok", "hit 3", "hit 3", "wait 1"));
+		play("click ok");
+		for(int shot = 0; shot < 6; shot++) play("hit 1", "hit 1", "wait 0.6");
+		Assert.Contains("playing_title: 6 INF", Game.Picture());
 		Assert.Contains("bonus_finish_panel", play("wait 30", "click later"));
 		Assert.Equal(1, env.getLevel(5).complete);
 	}
