@@ -87,6 +87,11 @@ public class GameController : MonoBehaviour
 	{
 		Time.timeScale = 1;
 	}
+	/// <summary>Leaving the level while paused must not freeze the next scene.</summary>
+	void OnDestroy()
+	{
+		GoOn();
+	}
 	public void MagicBullet()
 	{
 		magic = true;

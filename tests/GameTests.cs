@@ -30,7 +30,6 @@ public class GameTests
 		foreach(Type t in new[] { typeof(MyEnvironment), typeof(SceneManager), typeof(GameController), typeof(testAndroid) })
 			foreach(FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsInitOnly && !f.IsLiteral))
 				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-		Time.timeScale = 1;
 		if(screen != null) SceneManager.GetInstance().SetSceneParams("Main", screen);
 		Game.Start(low);
 	}
@@ -288,7 +287,8 @@ public class GameTests
 		enter(2);
 		Assert.Contains("shop: Guns", play("click ok", "hit 50", "wait 1", "click later", "click Store"));
 		enter(2, true);
-		Assert.Contains("[Main_Low] cash 1000\n recharge: Coins", play("click ok", "hit 50", "wait 1", "click later", "click Recharge"));
+		Assert.Contains("[Main_Low] cash 1000\n recharge: Coins", play("click ok", "hit 50", "wait 1", "click later", "click purchase", "click back", "click Recharge"));
+		Assert.Equal(1, Time.timeScale);
 		enter(30);
 		Assert.Contains("[Main] cash 1000\n scene: <scene1>", play("click ok", "hit 50", "wait 1", "click later", "click next"));
 	}
