@@ -136,8 +136,10 @@ public static class Game
 			GameObject all = obj("all_page", w);
 			label("title", all, "World " + i);
 			obj("icon", all).AddComponent<UITexture>();
-			label("unlock_num", obj("lock_page", w, false));
-			label("star_num", obj("unlock_page", w, false));
+			GameObject locked = obj("lock_page", all, false);
+			obj("lock", locked).AddComponent<UISprite>().spriteName = "lock";
+			label("unlock_num", locked);
+			label("star_num", obj("unlock_page", all, false));
 			w.AddComponent<NGUISceneItem>();
 		}
 		GameObject levels = obj("level", ui, false);

@@ -368,6 +368,7 @@ public class NGUISceneItem : MonoBehaviour
 		if(s.have==1)
 		{
 			Ganiniang.SetKActiveRecursively(unlock_page,true);
+			lock_page.SetActive(false);
 			// Each world's star total is shown against a fixed maximum of 90.
 			star_num.text=s.star+"/"+90;
 			icon.color=Color.white;
@@ -375,6 +376,7 @@ public class NGUISceneItem : MonoBehaviour
 		else
 		{
 			Ganiniang.SetKActiveRecursively(lock_page,true);
+			unlock_page.SetActive(false);
 			icon.color=new Color(0.6f,0.6f,0.6f);
 			unlock_num.text=s.star_request+" to Unlock";
 		}

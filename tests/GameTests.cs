@@ -62,7 +62,7 @@ public class GameTests
 	public void WorldTile_opens_an_owned_world_and_tells_what_a_locked_one_needs()
 	{
 		start();
-		Assert.Contains("scene: <scene1> World 1 0/90 <scene2> World 2 30 to Unlock", play("click back"));
+		Assert.Contains("scene: <scene1> World 1 0/90 <scene2> World 2 [lock] 30 to Unlock", play("click back"));
 		Assert.Contains("buy_scene: World locked <back> Needs 30 stars", play("click scene2"));
 		Assert.Equal(1, env.Lv);
 		Assert.Contains("level: <level01>", play("click back", "click scene1"));
