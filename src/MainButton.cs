@@ -99,13 +99,13 @@ public class Caocaocao : MonoBehaviour
 	}
 }
 
-public class Ganiniang
+public class GameObjectUtils
 {
 	/// <summary>Sets g and all below it, the children first.</summary>
-	public static void SetKActiveRecursively(GameObject g, bool on)
+	public static void SetActiveRecursively(GameObject g, bool on)
 	{
 		for(int i = 0; i < g.transform.GetChildCount(); i++)
-			SetKActiveRecursively(g.transform.GetChild(i).gameObject, on);
+			SetActiveRecursively(g.transform.GetChild(i).gameObject, on);
 		g.SetActive(on);
 	}
 }

@@ -122,7 +122,7 @@ public class NGUIDailyRewardItem : MonoBehaviour
 	}
 	void OnEnable()
 	{
-		Ganiniang.SetKActiveRecursively(all,true);
+		GameObjectUtils.SetActiveRecursively(all,true);
 		recieve.GetComponent<TweenAlpha>().enabled=false;
 		// Days up to and including the current day count show as received; later days show the
 		// unreceived marker.
@@ -245,13 +245,13 @@ public class NGUILevelItem : MonoBehaviour
 			else{
 				icon.spriteName = "jiangli01";
 			}
-			Ganiniang.SetKActiveRecursively(dark_star_group,false);
-			Ganiniang.SetKActiveRecursively(star_group,false);
+			GameObjectUtils.SetActiveRecursively(dark_star_group,false);
+			GameObjectUtils.SetActiveRecursively(star_group,false);
 		}
 		else
 		{
 			icon.spriteName = "xiaoguanqia01";
-			Ganiniang.SetKActiveRecursively(dark_star_group,true);
+			GameObjectUtils.SetActiveRecursively(dark_star_group,true);
 			star_group.SetActive(true);
 			// l.star must be in 0 to 3; stars below the count are lit and the rest hidden.
 			for(int ii=0;ii<l.star;ii++)
@@ -364,10 +364,10 @@ public class NGUISceneItem : MonoBehaviour
 	{
 		init();
 		this.gameObject.SetActive(true);
-		Ganiniang.SetKActiveRecursively(all_page,true);
+		GameObjectUtils.SetActiveRecursively(all_page,true);
 		if(s.have==1)
 		{
-			Ganiniang.SetKActiveRecursively(unlock_page,true);
+			GameObjectUtils.SetActiveRecursively(unlock_page,true);
 			lock_page.SetActive(false);
 			// Each world's star total is shown against a fixed maximum of 90.
 			star_num.text=s.star+"/"+90;
@@ -375,7 +375,7 @@ public class NGUISceneItem : MonoBehaviour
 		}
 		else
 		{
-			Ganiniang.SetKActiveRecursively(lock_page,true);
+			GameObjectUtils.SetActiveRecursively(lock_page,true);
 			unlock_page.SetActive(false);
 			icon.color=new Color(0.6f,0.6f,0.6f);
 			unlock_num.text=s.star_request+" to Unlock";

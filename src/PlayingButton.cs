@@ -57,7 +57,7 @@ public class PlayingButton : UIButtonListenner {
 		if(g != null)show(g.transform);
 	}
 	void off(GameObject g) {
-		if(g != null)Ganiniang.SetKActiveRecursively(g, false);
+		if(g != null)GameObjectUtils.SetActiveRecursively(g, false);
 	}
 	/// <summary>
 	/// The NGUITime component is looked up once on first use and cached afterwards.
@@ -78,26 +78,26 @@ public class PlayingButton : UIButtonListenner {
 
 
 	void buyGun() {
-		Ganiniang.SetKActiveRecursively(buy_gun_panel, true);
-		Ganiniang.SetKActiveRecursively(playing_title, false);
-		Ganiniang.SetKActiveRecursively(failed_panel, false);
-		Ganiniang.SetKActiveRecursively(succeed_panel, false);
-		Ganiniang.SetKActiveRecursively(pause_panel, false);
-		Ganiniang.SetKActiveRecursively(time_panel, false);
-		Ganiniang.SetKActiveRecursively(feidie_panel, false);
-		Ganiniang.SetKActiveRecursively(rate_panel, false);
-		Ganiniang.SetKActiveRecursively(resource_title, false);
-		Ganiniang.SetKActiveRecursively(bonus_tips_panel, false);
-		Ganiniang.SetKActiveRecursively(tips_panel, false);
-		Ganiniang.SetKActiveRecursively(guide, false);
+		GameObjectUtils.SetActiveRecursively(buy_gun_panel, true);
+		GameObjectUtils.SetActiveRecursively(playing_title, false);
+		GameObjectUtils.SetActiveRecursively(failed_panel, false);
+		GameObjectUtils.SetActiveRecursively(succeed_panel, false);
+		GameObjectUtils.SetActiveRecursively(pause_panel, false);
+		GameObjectUtils.SetActiveRecursively(time_panel, false);
+		GameObjectUtils.SetActiveRecursively(feidie_panel, false);
+		GameObjectUtils.SetActiveRecursively(rate_panel, false);
+		GameObjectUtils.SetActiveRecursively(resource_title, false);
+		GameObjectUtils.SetActiveRecursively(bonus_tips_panel, false);
+		GameObjectUtils.SetActiveRecursively(tips_panel, false);
+		GameObjectUtils.SetActiveRecursively(guide, false);
 		if(environment.getHigh()) {
-			Ganiniang.SetKActiveRecursively(daoju, false);
-			Ganiniang.SetKActiveRecursively(daoju_use, false);
-			Ganiniang.SetKActiveRecursively(buy_booster_panel, false);
-			Ganiniang.SetKActiveRecursively(purchase_panel, false);
+			GameObjectUtils.SetActiveRecursively(daoju, false);
+			GameObjectUtils.SetActiveRecursively(daoju_use, false);
+			GameObjectUtils.SetActiveRecursively(buy_booster_panel, false);
+			GameObjectUtils.SetActiveRecursively(purchase_panel, false);
 		}
-		Ganiniang.SetKActiveRecursively(bonus_finish_panel, false);
-		Ganiniang.SetKActiveRecursively(bonus_pause_panel, false);
+		GameObjectUtils.SetActiveRecursively(bonus_finish_panel, false);
+		GameObjectUtils.SetActiveRecursively(bonus_pause_panel, false);
 
 
 	}
@@ -108,40 +108,40 @@ public class PlayingButton : UIButtonListenner {
 	/// </summary>
 	void closeOther() {
 		if(game.freshman) {
-			Ganiniang.SetKActiveRecursively(playing_title, false);
-			Ganiniang.SetKActiveRecursively(succeed_panel, false);
-			Ganiniang.SetKActiveRecursively(resource_title, false);
-			Ganiniang.SetKActiveRecursively(tips1, false);
-			Ganiniang.SetKActiveRecursively(tips2, false);
+			GameObjectUtils.SetActiveRecursively(playing_title, false);
+			GameObjectUtils.SetActiveRecursively(succeed_panel, false);
+			GameObjectUtils.SetActiveRecursively(resource_title, false);
+			GameObjectUtils.SetActiveRecursively(tips1, false);
+			GameObjectUtils.SetActiveRecursively(tips2, false);
 		} else {
 
-			Ganiniang.SetKActiveRecursively(buy_gun_panel, false);
-			Ganiniang.SetKActiveRecursively(playing_title, false);
-			Ganiniang.SetKActiveRecursively(failed_panel, false);
-			Ganiniang.SetKActiveRecursively(succeed_panel, false);
-			Ganiniang.SetKActiveRecursively(pause_panel, false);
-			Ganiniang.SetKActiveRecursively(time_panel, false);
-			Ganiniang.SetKActiveRecursively(feidie_panel, false);
-			Ganiniang.SetKActiveRecursively(rate_panel, false);
-			Ganiniang.SetKActiveRecursively(resource_title, false);
+			GameObjectUtils.SetActiveRecursively(buy_gun_panel, false);
+			GameObjectUtils.SetActiveRecursively(playing_title, false);
+			GameObjectUtils.SetActiveRecursively(failed_panel, false);
+			GameObjectUtils.SetActiveRecursively(succeed_panel, false);
+			GameObjectUtils.SetActiveRecursively(pause_panel, false);
+			GameObjectUtils.SetActiveRecursively(time_panel, false);
+			GameObjectUtils.SetActiveRecursively(feidie_panel, false);
+			GameObjectUtils.SetActiveRecursively(rate_panel, false);
+			GameObjectUtils.SetActiveRecursively(resource_title, false);
 			if(game.game_mode != GameMode.bonus) {
-				Ganiniang.SetKActiveRecursively(bonus_tips_panel, false);
-				Ganiniang.SetKActiveRecursively(tips_panel, true);
+				GameObjectUtils.SetActiveRecursively(bonus_tips_panel, false);
+				GameObjectUtils.SetActiveRecursively(tips_panel, true);
 			} else {
-				Ganiniang.SetKActiveRecursively(tips_panel, false);
-				Ganiniang.SetKActiveRecursively(bonus_tips_panel, true);
+				GameObjectUtils.SetActiveRecursively(tips_panel, false);
+				GameObjectUtils.SetActiveRecursively(bonus_tips_panel, true);
 			}
-			Ganiniang.SetKActiveRecursively(guide, false);
+			GameObjectUtils.SetActiveRecursively(guide, false);
 			// These booster objects are only touched when getHigh() is true.
 			if(environment.getHigh()) {
-				Ganiniang.SetKActiveRecursively(daoju, false);
-				Ganiniang.SetKActiveRecursively(buy_booster_panel, false);
-				Ganiniang.SetKActiveRecursively(purchase_panel, false);
-				Ganiniang.SetKActiveRecursively(daoju_use, false);
+				GameObjectUtils.SetActiveRecursively(daoju, false);
+				GameObjectUtils.SetActiveRecursively(buy_booster_panel, false);
+				GameObjectUtils.SetActiveRecursively(purchase_panel, false);
+				GameObjectUtils.SetActiveRecursively(daoju_use, false);
 			}
 
-			Ganiniang.SetKActiveRecursively(bonus_finish_panel, false);
-			Ganiniang.SetKActiveRecursively(bonus_pause_panel, false);
+			GameObjectUtils.SetActiveRecursively(bonus_finish_panel, false);
+			GameObjectUtils.SetActiveRecursively(bonus_pause_panel, false);
 
 		}
 
