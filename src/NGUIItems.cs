@@ -166,7 +166,7 @@ public class NGUILevelItem : MonoBehaviour
 	private MainButton main;
 	private MyEnvironment environment;
 	private Level l= null;
-	private void findf(Transform t)
+	private void findMain(Transform t)
 	{
 		if(t.GetComponent<MainButton>()!=null)
 		{
@@ -175,7 +175,7 @@ public class NGUILevelItem : MonoBehaviour
 		}
 		// Climbs parents until a MainButton is found; with none above, it reaches a null parent
 		// and throws.
-		findf(t.parent);
+		findMain(t.parent);
 
 	}
 	private void find(Transform t)
@@ -206,7 +206,7 @@ public class NGUILevelItem : MonoBehaviour
 		// Must be allocated before find(), which fills the star slots by index.
 		stars = new GameObject[3];
 
-		findf(transform);
+		findMain(transform);
 		find(transform);
 		has_init=true;
 		// Level items need a two-digit name suffix, so level 5 is named with "05".
@@ -293,14 +293,14 @@ public class NGUISceneItem : MonoBehaviour
 	private MainButton main;
 	private MyEnvironment environment;
 	private Scene s;
-	private void findf(Transform t)
+	private void findMain(Transform t)
 	{
 		if(t.GetComponent<MainButton>()!=null)
 		{
 			main=t.GetComponent<MainButton>();
 			return;
 		}
-		findf(t.parent);
+		findMain(t.parent);
 		
 	}
 	private void find(Transform t)
@@ -327,7 +327,7 @@ public class NGUISceneItem : MonoBehaviour
 			return;
 		environment=MyEnvironment.GetInstance();
 		
-		findf(transform);
+		findMain(transform);
 		find(transform);
 		has_init=true;
 		// World numbers come from a single trailing digit, so at most ten worlds can be told
