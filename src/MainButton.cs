@@ -86,7 +86,7 @@ public class Caocaocao : MonoBehaviour
 		Instance = this;
 	}
 	/// <summary>Shows the levels again; they are those of world num, the one chosen.</summary>
-	public void Shit(int num)
+	public void ShowLevels(int num)
 	{
 		show(transform);
 	}

@@ -352,7 +352,7 @@ public class NGUISceneItem : MonoBehaviour
 		if(s.have==1)
 		{
 			main.Change(UIStatus.level);
-			Caocaocao.Instance.Shit(num);
+			Caocaocao.Instance.ShowLevels(num);
 		}
 		else
 		{
