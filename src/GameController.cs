@@ -17,21 +17,21 @@ public class Task
 
 public class Aim
 {
-	public AimPoint ddd = new AimPoint();
+	public AimPoint point = new AimPoint();
 	/// <summary>Starts aiming at the centre of the screen.</summary>
 	public void kaishi()
 	{
-		ddd.point = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		point.position = new Vector2(Screen.width / 2f, Screen.height / 2f);
 	}
 }
 
 public class AimPoint
 {
-	public Vector2 point;
+	public Vector2 position;
 	/// <summary>The aim point as an anchor's offset from the screen centre, in screen sizes.</summary>
 	public Vector2 zhuan()
 	{
-		return new Vector2(point.x / Screen.width - 0.5f, point.y / Screen.height - 0.5f);
+		return new Vector2(position.x / Screen.width - 0.5f, position.y / Screen.height - 0.5f);
 	}
 }
 

@@ -19,7 +19,7 @@ public class Shoot : MonoBehaviour
 		text.text = "+"+num;
 		GameObject g = Instantiate(d.gameObject) as GameObject;
 		g.transform.parent = transform;
-		g.GetComponent<UIAnchor>().relativeOffset = game.aim.ddd.zhuan();
+		g.GetComponent<UIAnchor>().relativeOffset = game.aim.point.zhuan();
 		g.GetComponent<dispear>().enabled = true;
 		g.name = "caocaocao";
 	}
