@@ -332,8 +332,7 @@ public class PlayingButton : UIButtonListenner {
 		if(game.game_status == GameStatus.fly)
 			return;
 
-		if(// if  now is pressed Escape
-			Input.GetKeyDown(KeyCode.Escape)) {
+		if(Input.GetKeyDown(KeyCode.Escape)) {
 			back();
 			AudioManager.Instance.click();
 		}
