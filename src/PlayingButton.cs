@@ -413,7 +413,7 @@ public class PlayingButton : UIButtonListenner {
 			// flag is also off, otherwise it does nothing.
 			if(!game.freshman) {
 				Change(GameUistatus.pause);
-			} else if(!Saber.Constant.MyEnvironment.GetInstance().Freshman) {
+			} else if(!environment.Freshman) {
 				quit();
 			}
 			return;
@@ -584,7 +584,7 @@ public class PlayingButton : UIButtonListenner {
 				// the coin shop opens instead.
 				if(environment.Cash >= 1000) {
 					environment.Cash -= 1000;
-					FlurryLogger.Instance.Coins_Consume(Saber.Constant.MyEnvironment.GetInstance().game_days, environment.Level_record, "buy_booster", 1000);
+					FlurryLogger.Instance.Coins_Consume(environment.game_days, environment.Level_record, "buy_booster", 1000);
 					// Booster_time is logged first and then incremented, so the logged value is
 					// the count before this use.
 					FlurryLogger.Instance.Booster_Use(environment.game_days, environment.nLevel, environment.Booster_time++);
